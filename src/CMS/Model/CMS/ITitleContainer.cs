@@ -1,0 +1,7 @@
+namespace CALRIBEX.LANVARO.CMS.Model.CMS
+{
+    public interface ITitleContainer
+    {
+        string GetTitle();
+    }
+}
