@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using CALRIBEX.LANVARO.API;
 using CALRIBEX.LANVARO.API.Request;
 using CALRIBEX.LANVARO.API.Rest;
@@ -35,7 +35,7 @@ namespace CALRIBEX.LANVARO.CMS.Api.Server
 			{
 				// Re-roots the query on the concrete type so the typed filter can run, while
 				// keeping only rows already in the secured base query.
-				var baseFilter = EntityStore.Query(type).Where("@0.Contains(outerIt)", baseQuery);
+				var baseFilter = EntityStore.Query(type).Where("@0.Contains(it)", baseQuery);
 
 				// The false flag differs from the teaser endpoint, which passes true to the same
 				// call.

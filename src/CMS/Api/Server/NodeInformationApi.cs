@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Web;
 using CALRIBEX.LANVARO.API;
 using CALRIBEX.LANVARO.API.Request;
@@ -70,7 +70,7 @@ namespace CALRIBEX.LANVARO.CMS.Api.Server
 			{
 				// The filter definition is built only over the selection's results, so options
 				// reflect the content of this node.
-				var baseFilter = EntityStore.Query(commonBaseType).Where("@0.Contains(outerIt)", instance.Selection.Results);
+				var baseFilter = EntityStore.Query(commonBaseType).Where("@0.Contains(it)", instance.Selection.Results);
 
 				model.FilterDefinition = filter.GetFilterDefinition(context.Request, baseFilter);
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Dynamic;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Web;
 using CALRIBEX.LANVARO.API;
 using CALRIBEX.LANVARO.API.Request;
@@ -36,7 +36,7 @@ namespace CALRIBEX.LANVARO.CMS.Api.Server
 
 			if (filter != null)
 			{
-				var baseFilter = EntityStore.Query(type).Where("@0.Contains(outerIt)", baseQuery);
+				var baseFilter = EntityStore.Query(type).Where("@0.Contains(it)", baseQuery);
 				// The true flag differs from the GeoJSON endpoint, which passes false.
 				var filteredResult = filter.Apply(context.Request, baseFilter,true);
 				return filteredResult;

@@ -7,7 +7,7 @@ using CALRIBEX.LANVARO.Model.CMS;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Reflection;
 using Path = CALRIBEX.LANVARO.Model.Path;
 
@@ -73,7 +73,7 @@ namespace CALRIBEX.LANVARO.CMS.Model.CMS
 			{
 		        // Re-queries the concrete type restricted to the selection's own results, so the
 		        // registered filter can use members of that type.
-		        var query = EntityStore.Query(type).Where("@0.Contains(outerIt)", this.Results);
+		        var query = EntityStore.Query(type).Where("@0.Contains(it)", this.Results);
 				// Sorting is skipped because only existence is checked.
 				query = filter.Apply(container, query, sort: false);
 				return query.Count() > 0;
@@ -93,7 +93,7 @@ namespace CALRIBEX.LANVARO.CMS.Model.CMS
 			var filter = PublishedContentFilter.GetFilter(type);
 			if(filter != null)
 			{
-		        var query = EntityStore.Query(type).Where("@0.Contains(outerIt)", this.Results);
+		        var query = EntityStore.Query(type).Where("@0.Contains(it)", this.Results);
 				return filter.Apply(container, query, sort: false);
 			}
 			else
@@ -203,7 +203,7 @@ namespace CALRIBEX.LANVARO.CMS.Model.CMS
 			        // entity of that type.
 			        if(query.Count() > 0)
 			        {
-				        outerQuery = outerQuery.Where("@0.Contains(outerIt)", query);
+				        outerQuery = outerQuery.Where("@0.Contains(it)", query);
 			        }
 			        return outerQuery;
 				}

@@ -1,7 +1,7 @@
 using CALRIBEX.LANVARO.API;
 using CALRIBEX.LANVARO.Model;
 using CALRIBEX.LANVARO.Model.Attribute;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Linq;
 using CALRIBEX.LANVARO.Model.CMS;
 

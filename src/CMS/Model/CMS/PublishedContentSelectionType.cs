@@ -1,4 +1,4 @@
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using CALRIBEX.LANVARO.API;
 using CALRIBEX.LANVARO.Configuration;
 using CALRIBEX.LANVARO.Model.BusinessRules;
