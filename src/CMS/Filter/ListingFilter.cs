@@ -6,6 +6,7 @@ using CALRIBEX.LANVARO.Model.CMS;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Web;
 using Path = CALRIBEX.LANVARO.Model.Path;
 
 namespace CALRIBEX.LANVARO.CMS.Filter
@@ -121,9 +122,7 @@ namespace CALRIBEX.LANVARO.CMS.Filter
 			var items = new List<string>();
 			foreach(var item in this._filters)
 			{
-				// Values are written unescaped, so keys or values holding '&' or '=' split the
-				// query string.
-				items.Add($"{item.Key}={item.Value}");
+				items.Add($"{HttpUtility.UrlEncode(item.Key)}={HttpUtility.UrlEncode(item.Value)}");
 			}
 			// The sort seed is always appended last, after the filter values.
 			items.Add($"sortseed={this._sortSeed}");

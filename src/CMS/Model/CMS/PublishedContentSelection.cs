@@ -199,12 +199,7 @@ namespace CALRIBEX.LANVARO.CMS.Model.CMS
 				if(!this.SpecificCategories)
 				{
 			        IQueryable<PublishedContent> outerQuery = EntityStore.Query(this.GetCommonBaseType()) as IQueryable<PublishedContent>;
-			        // When nothing matches, the outer query is left unrestricted and returns every
-			        // entity of that type.
-			        if(query.Count() > 0)
-			        {
-				        outerQuery = outerQuery.Where("@0.Contains(it)", query);
-			        }
+			        outerQuery = outerQuery.Where("@0.Contains(it)", query);
 			        return outerQuery;
 				}
 				return query;
