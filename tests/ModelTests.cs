@@ -198,6 +198,7 @@ namespace Tests
 			Assert.True(venue.IsArchived());
 			Assert.Equal("Info archived", status());
 			Assert.Null(venue.GetUrl("host.test"));
+			Assert.Null(new Venue { PublicationSettings = new PublicationSettings { Status = PublicationStatus.Visible } }.GetUrl("host.test"));
 			Assert.NotEqual(venue.ID, PublishedContent.GetContentIDBycategoryAndName("venues", "cafe-noir"));
 			venue.PublicationSettings.Status = PublicationStatus.Draft;
 			Assert.Equal("Warning draft", status());

@@ -107,7 +107,7 @@ namespace CALRIBEX.LANVARO.Model.CMS
 			if (string.IsNullOrEmpty(baseUrl))
 				return null;
 
-			if (PublicationSettings != null && PublicationSettings.Status == PublicationStatus.Visible)
+			if (PublicationSettings != null && PublicationSettings.Status == PublicationStatus.Visible && Categorisation?.Category != null)
 			{
 				return string.Format("{0}{1}/{2}/", baseUrl, Categorisation.Category.Name, PublicationSettings.UrlName).ToLower();
 			}
