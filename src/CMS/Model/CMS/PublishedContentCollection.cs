@@ -68,10 +68,10 @@ namespace CALRIBEX.LANVARO.CMS.Model.CMS
 			if (path.Count == 0)
 				return null;
 
-			var r = path.First();
-			var r2 = new Path(path.Skip(1));
+			var rootName = path.First();
+			var subPath = new Path(path.Skip(1));
 
-			return GetByPath(GetRootByName(r), r2);
+			return GetByPath(GetRootByName(rootName), subPath);
 		}
 
 		/// <summary>
