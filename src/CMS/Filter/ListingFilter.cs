@@ -209,8 +209,7 @@ namespace CALRIBEX.LANVARO.CMS.Filter
 			if(set != null && set.Selection != null && set.Selection.HasResults(this))
 			{
 				var endpoint = $"/lanvaro/api/ota/teaser/{set.ID}/selection/results/";
-				var epx = new ListingEndpoint(this, set, endpoint);
-				this._endpoints.Add(epx);
+				this._endpoints.Add(new ListingEndpoint(this, set, endpoint));
 			}
 		}
 		
@@ -306,7 +305,7 @@ namespace CALRIBEX.LANVARO.CMS.Filter
 				// Registering again for a type replaces the earlier filter instance.
 				_filters.Add(typeof(T), null);
 			}
-			_filters[typeof(T)] = (PublishedContentFilter)Activator.CreateInstance<TFilter>();
+			_filters[typeof(T)] = Activator.CreateInstance<TFilter>();
 		}
 		
 		public static PublishedContentFilter GetFilter(Type type)

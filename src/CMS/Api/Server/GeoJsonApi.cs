@@ -39,9 +39,7 @@ namespace CALRIBEX.LANVARO.CMS.Api.Server
 
 				// The false flag differs from the teaser endpoint, which passes true to the same
 				// call.
-				var finalQuery = filter.Apply(context.Request, baseFilter, false);
-
-				return finalQuery;
+				return filter.Apply(context.Request, baseFilter, false);
 			}
 
 			return baseQuery;

@@ -38,8 +38,7 @@ namespace CALRIBEX.LANVARO.CMS.Api.Server
 			{
 				var baseFilter = EntityStore.Query(type).Where("@0.Contains(it)", baseQuery);
 				// The true flag differs from the GeoJSON endpoint, which passes false.
-				var filteredResult = filter.Apply(context.Request, baseFilter,true);
-				return filteredResult;
+				return filter.Apply(context.Request, baseFilter,true);
 			}
 
 			return baseQuery;
